@@ -1,0 +1,22 @@
+using UnityEngine;
+using System;
+
+namespace GA
+{
+    [Serializable]
+    public class MailItem
+    {
+        /// <summary>
+        /// Opening mail sets isOpened; its badge turns yellow instead of red.
+        /// </summary>
+        public int id;
+        /// <summary>
+        /// creation date and time in milliseconds
+        /// </summary>
+        public long createdAt;
+        /// <summary>
+        /// opened mail item will shoud notification badge with yellow color otherwise red
+        /// </summary>
+        public bool isOpened;
+    }
+}
