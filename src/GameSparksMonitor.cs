@@ -32,6 +32,7 @@ public class GameSparksMonitor : MonoSingleton<GameSparksMonitor>
 		AddListener ("GAMESPARKS_VERSION_SERVER", OnServerVersion);
 		AddListener ("GAMESPARKS_VERSION_CLIENT", OnClientVersion);
 		AddListener ("GAMESPARKS_VERSION_META", MetaInformationUpdate);
+		AddListener ("GAMESPARKS_ERROR", OnError);
 		StartCoroutine (GameSparksStatusCheck());
 	}
 		

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop. Host exists only in this stand-in: it plays the
 // engine's part for the start (example/) and the tests. Step runs one frame: Start for new
-// scripts, Update, coroutines, Invoke calls, then the end of the frame.
+// scripts, the answers of the stand-in plug-ins (server responses), Update, coroutines, Invoke
+// calls, then the end of the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
+        internal static readonly List<Action> later = new List<Action>();
         internal static int frame;
         internal static double time, unscaledTime, levelLoadTime;
         internal static float deltaTime, timeScale = 1f;
@@ -49,6 +51,19 @@ namespace UnityEngine
                 if (!IsRunning(b) || b.started) continue;
                 b.started = true;
                 SendMessage(b, "Start");
+            }
+            var due = later.ToList();
+            later.Clear();
+            foreach (var answer in due)
+            {
+                try
+                {
+                    answer();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             foreach (var b in Behaviours().ToList())
             {
@@ -85,6 +100,7 @@ namespace UnityEngine
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
+            later.Clear();
             PlayerPrefs.values.Clear();
             frame = 0;
             time = unscaledTime = levelLoadTime = 0;

@@ -55,7 +55,9 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        string id { get; }
+        string id { get; set; }
+
+        void Authenticate(System.Action<bool> callback);
     }
 }
 
@@ -64,5 +66,22 @@ namespace UnityEngine.Networking
     // The namespace is only imported; a namespace without a type would not exist for the importer.
     internal static class NetworkingNamespace
     {
+    }
+}
+
+namespace UnityEngine
+{
+    // The platform's sign-in (Google Play or Game Center). The host or a test sets the user's id;
+    // signing in succeeds when it is not empty.
+    public static class Social
+    {
+        public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
+
+        private class LocalUser : SocialPlatforms.ILocalUser
+        {
+            public string id { get; set; } = "";
+
+            public void Authenticate(System.Action<bool> callback) { callback(!string.IsNullOrEmpty(id)); }
+        }
     }
 }

@@ -1,0 +1,43 @@
+using System;
+using UnityEngine;
+using GA.Analytic;
+
+namespace GA
+{
+	/// <summary>
+	/// Holds what the whole game shares: the analytics, the player's data, the server's settings
+	/// and versions, and the action a try-again button runs.
+	/// </summary>
+	public class GameManager : MonoSingleton<GameManager>
+	{
+		public AnalyticManager analyticManager;
+		public ProductionInfo prodInfo = new ProductionInfo();
+		public GlobalClientSettings globalSettings;
+		public PlayerCloud playerCloud = new PlayerCloud();
+
+		/// <summary>
+		/// The meta data version the client holds, set from the server's answers.
+		/// </summary>
+		public string metaVersion;
+
+		public Action tryAgainCallback;
+
+		/// <summary>
+		/// The client's version is the application's.
+		/// </summary>
+		public string clientVersion
+		{
+			get { return Application.version; }
+		}
+
+		public ProductionInfo.DevMode GetDevMode()
+		{
+			return prodInfo.devMode;
+		}
+
+		public string GetBuildCode()
+		{
+			return prodInfo.builtTypeCode;
+		}
+	}
+}
