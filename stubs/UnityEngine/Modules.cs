@@ -1,6 +1,6 @@
 // Stand-in for the engine's smaller modules the game's scripts use: SceneManagement (the active
-// scene's name), Analytics (prints each custom event), Events (UnityEvent), SocialPlatforms
-// (the local user) and Networking (imported only).
+// scene's name), Analytics (prints each custom event), Events (UnityEvent), Social with
+// SocialPlatforms (the platform's sign-in) and Networking (imported only).
 using System;
 using System.Collections.Generic;
 using System.Linq;
