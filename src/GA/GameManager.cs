@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using GA.Analytic;
+using GA.Modules.Store;
 
 namespace GA
 {
@@ -28,6 +29,21 @@ namespace GA
 		public string clientVersion
 		{
 			get { return Application.version; }
+		}
+
+		/// <summary>
+		/// The server's data_update_* pushes reach the modules that keep that data.
+		/// </summary>
+		protected override void Start()
+		{
+			base.Start();
+			GameSparksListener.Get.handlerDelegates += StoreModule.DataUpdate;
+		}
+
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			GameSparksListener.Get.handlerDelegates -= StoreModule.DataUpdate;
 		}
 
 		public ProductionInfo.DevMode GetDevMode()

@@ -1,4 +1,5 @@
 using GameSparks.Core;
+using UnityEngine;
 
 namespace GA
 {
@@ -8,11 +9,22 @@ namespace GA
 	/// </summary>
 	public static class MetaCloud
 	{
+		public const string CHEST_TIER = "chest_tier";
+
 		public static GSData gs_mdo;
+		public static ChestTierInfo chestTierInfo;
 
 		public static void ImportMetaData(GSData metaData)
 		{
 			gs_mdo = metaData;
+		}
+
+		/// <summary>
+		/// Keeps the chest tiers given, or reads them again from the meta data when given none.
+		/// </summary>
+		public static void UpdateChestTier(ChestTierInfo tierInfo)
+		{
+			chestTierInfo = tierInfo ?? JsonUtility.FromJson<ChestTierInfo>(gs_mdo.GetGSData(CHEST_TIER).JSON);
 		}
 	}
 }

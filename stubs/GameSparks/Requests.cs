@@ -75,8 +75,14 @@ namespace GameSparks.Api.Requests
                 var response = new TResponse();
                 if (!GSServer.available) response.Errors = new GSData(GSServer.Errors("error", "timeout"));
                 else Answer(response);
-                callback(response);
-                if (GSServer.available) Answered();
+                try
+                {
+                    callback(response);
+                }
+                finally
+                {
+                    if (GSServer.available) Answered();
+                }
             });
         }
 

@@ -92,6 +92,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (var go in objects.Where(go => go.transform.parent == null).ToList()) Object.Destroy(go);
             foreach (var go in objects)
             {
                 go.destroyed = true;
