@@ -53,7 +53,10 @@ public static class Program
         var game = new GameObject("GameManager");
         var manager = game.AddComponent<GameManager>();
         manager.analyticManager = game.AddComponent<AnalyticManager>();
-        manager.analyticManager.analyticSystems = new List<AnalatyicSystem>();
+        manager.analyticManager.analyticSystems = new List<AnalatyicSystem> { game.AddComponent<AnalatyicSystem>() };
+        game.AddComponent<AnalyicEventTrigger>();
+        game.AddComponent<UnityAnalyticsManager>();
+        game.AddComponent<UnityAnalyticsJsonParser>();
 
         var net = new GameObject("GameSparks");
         net.AddComponent<GSAccount>();

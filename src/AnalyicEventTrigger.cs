@@ -121,6 +121,8 @@ public class AnalyicEventTrigger : MonoBase
         AddListener("MATCH_SEARCH_CANCEL", MatchSearchCancel);
         AddListener("VIDEO_WATCH", VideoReplayWatched);
         AddListener("MATCH_PING", MatchPing);
+        AddListener("MATCH_BEGIN", MatchBeginEvent);
+        AddListener("PROFILE", ProfileEvent);
     }
 
     private void MatchSearchStart(EventInfo info)

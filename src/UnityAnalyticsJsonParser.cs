@@ -122,7 +122,6 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
         ua_obj1.kills = matchEndPlayerStats.kills;
         ua_obj1.deaths = matchEndPlayerStats.death;
         ua_obj1.position = matchEndPhoton.position_acquired;
-        sendForMacthEnd4(matchEndPhoton.mount_level);
 
         int count = matchEnd["mount_instance_use"].Count;
 
@@ -137,6 +136,7 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
         ua_obj5.match_id = matchEndPhoton.match_id;
         //ua end6 requirements
         ua_obj6.match_id = matchEndPhoton.match_id;
+        sendForMacthEnd4(matchEndPhoton.mount_level);
         Debug.Log("num of mounts: " + count);
 
 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using GA.Analytic;
+using GA.Modules.Prestige;
 using GA.Modules.Store;
 
 namespace GA
@@ -38,12 +39,14 @@ namespace GA
 		{
 			base.Start();
 			GameSparksListener.Get.handlerDelegates += StoreModule.DataUpdate;
+			GameSparksListener.Get.handlerDelegates += PrestigeWalletModule.DataUpdate;
 		}
 
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
 			GameSparksListener.Get.handlerDelegates -= StoreModule.DataUpdate;
+			GameSparksListener.Get.handlerDelegates -= PrestigeWalletModule.DataUpdate;
 		}
 
 		public ProductionInfo.DevMode GetDevMode()

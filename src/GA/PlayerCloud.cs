@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
+using GA.Modules.Prestige;
 using UnityEngine;
 
 namespace GA
@@ -16,6 +17,10 @@ namespace GA
 		private static string playerID;
 		private static Dictionary<string, object> infoDict;
 		private static PlayerInfoItem info;
+		private static PlayerAvatarItem avatar;
+		private static Dictionary<string, object> walletDict;
+		private static Dictionary<string, object> mountsDict;
+		private static Dictionary<string, MountItem> mountItems;
 
 		/// <summary>
 		/// Every mount's stats at the player's level.
@@ -29,6 +34,17 @@ namespace GA
 			playerID = bundle.GetString("player_id");
 			infoDict = MiniJSON.Json.Deserialize(bundle.GetGSData("info").JSON) as Dictionary<string, object>;
 			info = JsonUtility.FromJson<PlayerInfoItem>(bundle.GetGSData("info").JSON);
+			avatar = JsonUtility.FromJson<PlayerAvatarItem>(bundle.GetGSData("avatar").JSON);
+			walletDict = MiniJSON.Json.Deserialize(bundle.GetGSData("wallet").JSON) as Dictionary<string, object>;
+			GSData mounts = bundle.GetGSData("mounts");
+			mountsDict = MiniJSON.Json.Deserialize(mounts.JSON) as Dictionary<string, object>;
+			mountItems = new Dictionary<string, MountItem>();
+			foreach (string mountType in mountsDict.Keys)
+			{
+				mountItems[mountType] = JsonUtility.FromJson<MountItem>(mounts.GetGSData(mountType).JSON);
+			}
+
+			PrestigeWalletModule.ImportWallet(bundle.GetGSData("prestige_wallet"));
 		}
 
 		public static string GetPlayerID()
@@ -44,6 +60,40 @@ namespace GA
 		public static Dictionary<string, object> GetInfoDict()
 		{
 			return infoDict;
+		}
+
+		public static PlayerAvatarItem GetAvatar()
+		{
+			return avatar;
+		}
+
+		/// <summary>
+		/// The wallet's keys are the currency names in lower case: "gold", "gems".
+		/// </summary>
+		public static int GetCurrency(string currency)
+		{
+			return Convert.ToInt32(walletDict[currency.ToLower()]);
+		}
+
+		public static int GetCurrency(CurrencyType currency)
+		{
+			return GetCurrency(currency.ToString());
+		}
+
+		/// <summary>
+		/// The owned mounts, by mount type name.
+		/// </summary>
+		public static Dictionary<string, object> GetMountsDictionary()
+		{
+			return mountsDict;
+		}
+
+		/// <summary>
+		/// Null when the player does not own the mount.
+		/// </summary>
+		public static MountItem GetMountItem(string mountType)
+		{
+			return mountItems.ContainsKey(mountType) ? mountItems[mountType] : null;
 		}
 
 		/// <summary>
