@@ -178,6 +178,7 @@ public class MountSlot : MonoBase
 	void newCheck()
 	{
 		isNew = NewTagger.HasTag("tags_mounts", mountType);
+		newObj.SetActive(isNew);
 	}
 
 	void buttonState()

@@ -3,6 +3,7 @@ using UnityEngine;
 using GA.Analytic;
 using GA.Modules.Prestige;
 using GA.Modules.Store;
+using Prirofen.Gamesparks.Modules.Inventory;
 
 namespace GA
 {
@@ -40,6 +41,7 @@ namespace GA
 			base.Start();
 			GameSparksListener.Get.handlerDelegates += StoreModule.DataUpdate;
 			GameSparksListener.Get.handlerDelegates += PrestigeWalletModule.DataUpdate;
+			GameSparksListener.Get.handlerDelegates += ConsumableModule.DataUpdate;
 		}
 
 		protected override void OnDestroy()
@@ -47,6 +49,7 @@ namespace GA
 			base.OnDestroy();
 			GameSparksListener.Get.handlerDelegates -= StoreModule.DataUpdate;
 			GameSparksListener.Get.handlerDelegates -= PrestigeWalletModule.DataUpdate;
+			GameSparksListener.Get.handlerDelegates -= ConsumableModule.DataUpdate;
 		}
 
 		public ProductionInfo.DevMode GetDevMode()

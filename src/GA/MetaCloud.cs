@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GameSparks.Core;
 using UnityEngine;
 
@@ -17,6 +18,69 @@ namespace GA
 		public static void ImportMetaData(GSData metaData)
 		{
 			gs_mdo = metaData;
+		}
+
+		/// <summary>
+		/// The zero-based division whose prestige_arena_table threshold the prestige has reached.
+		/// </summary>
+		public static int GetPrestigeRank(string prestigeType, int prestige)
+		{
+			List<int> thresholds = gs_mdo.GetIntList("prestige_arena_table");
+			int rank = 0;
+			while (rank + 1 < thresholds.Count && prestige >= thresholds[rank + 1])
+			{
+				rank++;
+			}
+			return rank;
+		}
+
+		/// <summary>
+		/// The zero-based division at which the mount can be unlocked.
+		/// </summary>
+		public static int GetDivisionID(string mountType)
+		{
+			return (int)gs_mdo.GetGSData("mount_divisions").GetInt(mountType);
+		}
+
+		/// <summary>
+		/// The cards needed to go from a level to the next: mount_cards_table[level].
+		/// </summary>
+		public static int MountCardsToLevelUp(int level)
+		{
+			return gs_mdo.GetIntList("mount_cards_table")[level];
+		}
+
+		/// <summary>
+		/// The cards needed to reach a level from level 0.
+		/// </summary>
+		public static int GetMountTotalXPAtLevel(int level)
+		{
+			int total = 0;
+			for (int i = 0; i < level; i++)
+			{
+				total += MountCardsToLevelUp(i);
+			}
+			return total;
+		}
+
+		public static int GetMountGoldToLevelUp(int level)
+		{
+			return gs_mdo.GetIntList("mount_gold_table")[level];
+		}
+
+		public static MountData getMountByName(string name)
+		{
+			return gs_mdo.GetGSDataList("mounts").ConvertAll(mount => JsonUtility.FromJson<MountData>(mount.JSON)).Find(mount => mount.name == name);
+		}
+
+		public static SkillData getSkillByID(int id)
+		{
+			return gs_mdo.GetGSDataList("skills").ConvertAll(skill => JsonUtility.FromJson<SkillData>(skill.JSON)).Find(skill => skill.id == id);
+		}
+
+		public static MountModuleInfo GetMountModuleInfo()
+		{
+			return JsonUtility.FromJson<MountModuleInfo>(gs_mdo.GetGSData("mount_module").JSON);
 		}
 
 		/// <summary>

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
+using GA.Db;
 using GA.Modules.Prestige;
+using Prirofen.Gamesparks.Modules.Inventory;
 using UnityEngine;
 
 namespace GA
@@ -45,6 +47,8 @@ namespace GA
 			}
 
 			PrestigeWalletModule.ImportWallet(bundle.GetGSData("prestige_wallet"));
+			ConsumableModule.ImportInventory(bundle.GetGSData("battle_consumables"));
+			NewTagger.ImportTags(MiniJSON.Json.Deserialize(bundle.GetGSData("new_tags").JSON) as Dictionary<string, object>);
 		}
 
 		public static string GetPlayerID()
@@ -81,6 +85,32 @@ namespace GA
 		}
 
 		/// <summary>
+		/// The wallet itself: a change written into it is the player's new balance.
+		/// </summary>
+		public static Dictionary<string, object> GetWalletDict()
+		{
+			return walletDict;
+		}
+
+		public static CurrencyWalletItem CurrencyWallet
+		{
+			get
+			{
+				CurrencyWalletItem wallet = new CurrencyWalletItem();
+				wallet.gold = GetCurrency(CurrencyType.Gold);
+				return wallet;
+			}
+		}
+
+		/// <summary>
+		/// The zero-based division the player's prestige of that type has reached.
+		/// </summary>
+		public static int GetPrestigeCurrentRank(string prestigeType)
+		{
+			return MetaCloud.GetPrestigeRank(prestigeType, PrestigeWalletModule.GetPrestigeItem(prestigeType).prestige);
+		}
+
+		/// <summary>
 		/// The owned mounts, by mount type name.
 		/// </summary>
 		public static Dictionary<string, object> GetMountsDictionary()
@@ -94,6 +124,31 @@ namespace GA
 		public static MountItem GetMountItem(string mountType)
 		{
 			return mountItems.ContainsKey(mountType) ? mountItems[mountType] : null;
+		}
+
+		public static MountItem GetMountItem(MountType mountType)
+		{
+			return GetMountItem(mountType.ToString());
+		}
+
+		/// <summary>
+		/// Replaces the mount, as the server sent it after a change.
+		/// </summary>
+		public static void SetMountItem(GSData mount)
+		{
+			MountItem item = JsonUtility.FromJson<MountItem>(mount.JSON);
+			mountItems[item.type] = item;
+			mountsDict[item.type] = MiniJSON.Json.Deserialize(mount.JSON);
+		}
+
+		public static MountLevelData getMountLevelData(string mountType)
+		{
+			return mdo.Find(x => x.name == mountType);
+		}
+
+		public static void SetMountLevelItem(MountLevelData levelData)
+		{
+			mdo[mdo.FindIndex(x => x.name == levelData.name)] = levelData;
 		}
 
 		/// <summary>

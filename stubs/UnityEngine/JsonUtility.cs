@@ -68,7 +68,9 @@ namespace UnityEngine
                 for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
                 return array;
             }
-            var obj = Activator.CreateInstance(type, true);
+            // As in Unity, a class without a parameterless constructor is made without running one.
+            var obj = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null && !type.IsValueType
+                ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
             if (e.ValueKind != JsonValueKind.Object) return top ? throw new ArgumentException("JSON must represent an object type.") : obj;
             foreach (var f in Fields(type))
             {

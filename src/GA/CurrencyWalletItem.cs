@@ -1,0 +1,7 @@
+namespace GA
+{
+	public class CurrencyWalletItem
+	{
+		public int gold;
+	}
+}
