@@ -35,6 +35,35 @@ namespace GA
 		}
 
 		/// <summary>
+		/// The prestige at which a zero-based division starts.
+		/// </summary>
+		public static float GetPrestigeLastAmount(int division)
+		{
+			return gs_mdo.GetIntList("prestige_arena_table")[division];
+		}
+
+		/// <summary>
+		/// The prestige at which the division after it starts.
+		/// </summary>
+		public static float GetPrestigeNextAmount(int division)
+		{
+			return GetPrestigeLastAmount(division + 1);
+		}
+
+		public static int GetMaxDivision()
+		{
+			return gs_mdo.GetIntList("prestige_arena_table").Count;
+		}
+
+		/// <summary>
+		/// The hours a chest of that tier takes to unlock.
+		/// </summary>
+		public static float getChestDefaultTimerHoursByTier(string chestTier)
+		{
+			return (float)gs_mdo.GetGSData("chest_timer_hours").GetFloat(chestTier);
+		}
+
+		/// <summary>
 		/// The zero-based division at which the mount can be unlocked.
 		/// </summary>
 		public static int GetDivisionID(string mountType)

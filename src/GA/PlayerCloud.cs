@@ -23,6 +23,7 @@ namespace GA
 		private static Dictionary<string, object> walletDict;
 		private static Dictionary<string, object> mountsDict;
 		private static Dictionary<string, MountItem> mountItems;
+		private static List<object> battleChests;
 
 		/// <summary>
 		/// Every mount's stats at the player's level.
@@ -32,23 +33,24 @@ namespace GA
 		public void ImportEntirePackage(LogEventResponse response)
 		{
 			GSData bundle = response.ScriptData.GetGSData(GSGANet.EVENT_RESP_KEY_BUNDLE);
+			Dictionary<string, object> parts = MiniJSON.Json.Deserialize(bundle.JSON) as Dictionary<string, object>;
 
 			playerID = bundle.GetString("player_id");
-			infoDict = MiniJSON.Json.Deserialize(bundle.GetGSData("info").JSON) as Dictionary<string, object>;
+			infoDict = parts["info"] as Dictionary<string, object>;
 			info = JsonUtility.FromJson<PlayerInfoItem>(bundle.GetGSData("info").JSON);
 			avatar = JsonUtility.FromJson<PlayerAvatarItem>(bundle.GetGSData("avatar").JSON);
-			walletDict = MiniJSON.Json.Deserialize(bundle.GetGSData("wallet").JSON) as Dictionary<string, object>;
-			GSData mounts = bundle.GetGSData("mounts");
-			mountsDict = MiniJSON.Json.Deserialize(mounts.JSON) as Dictionary<string, object>;
+			walletDict = parts["wallet"] as Dictionary<string, object>;
+			mountsDict = parts["mounts"] as Dictionary<string, object>;
 			mountItems = new Dictionary<string, MountItem>();
 			foreach (string mountType in mountsDict.Keys)
 			{
-				mountItems[mountType] = JsonUtility.FromJson<MountItem>(mounts.GetGSData(mountType).JSON);
+				mountItems[mountType] = CloudTools.GetObject<MountItem>((Dictionary<string, object>)mountsDict[mountType]);
 			}
+			battleChests = parts["battle_chests"] as List<object>;
 
 			PrestigeWalletModule.ImportWallet(bundle.GetGSData("prestige_wallet"));
 			ConsumableModule.ImportInventory(bundle.GetGSData("battle_consumables"));
-			NewTagger.ImportTags(MiniJSON.Json.Deserialize(bundle.GetGSData("new_tags").JSON) as Dictionary<string, object>);
+			NewTagger.ImportTags(parts["new_tags"] as Dictionary<string, object>);
 		}
 
 		public static string GetPlayerID()
@@ -64,6 +66,14 @@ namespace GA
 		public static Dictionary<string, object> GetInfoDict()
 		{
 			return infoDict;
+		}
+
+		/// <summary>
+		/// The player's chest slots, each a dictionary of BattleChestItem's fields.
+		/// </summary>
+		public static List<object> GetBattleChestArray()
+		{
+			return battleChests;
 		}
 
 		public static PlayerAvatarItem GetAvatar()

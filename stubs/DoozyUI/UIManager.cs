@@ -1,6 +1,7 @@
 // Stand-in for the DoozyUI kit: UIManager shows and hides the scene's UIElements by name and
 // prints what it shows; UIElement shows (activates) and hides its object and raises its two
-// events. OnShow/OnHide tell a listener which element opened or closed. Nothing is animated.
+// events, on the next frame unless the change is instant. OnShow/OnHide tell a listener which
+// element opened or closed. Nothing is animated.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -57,7 +58,7 @@ namespace DoozyUI
             isVisible = true;
             gameObject.SetActive(true);
             UIManager.Shown(this);
-            onInAnimationsFinish.Invoke();
+            Finish(onInAnimationsFinish, instantAction);
         }
 
         public void Hide(bool instantAction)
@@ -65,8 +66,15 @@ namespace DoozyUI
             if (!isVisible) return;
             isVisible = false;
             UIManager.Hidden(this);
-            onOutAnimationsFinish.Invoke();
+            Finish(onOutAnimationsFinish, instantAction);
             gameObject.SetActive(false);
+        }
+
+        // An animated show or hide finishes on the next frame, an instant one at once.
+        private static void Finish(UnityEvent finished, bool instantAction)
+        {
+            if (instantAction) finished.Invoke();
+            else Host.later.Add(finished.Invoke);
         }
     }
 }

@@ -21,6 +21,8 @@ namespace GameSparks.Core
 
         public int? GetInt(string key) { return data.TryGetValue(key, out var v) && v != null ? Convert.ToInt32(v) : (int?)null; }
 
+        public float? GetFloat(string key) { return data.TryGetValue(key, out var v) && v != null ? Convert.ToSingle(v) : (float?)null; }
+
         public List<int> GetIntList(string key) { return data.TryGetValue(key, out var v) ? ((List<object>)v).Select(Convert.ToInt32).ToList() : null; }
 
         public GSData GetGSData(string key) { return data.TryGetValue(key, out var v) && v != null ? new GSData((Dictionary<string, object>)v) : null; }
