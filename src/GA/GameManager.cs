@@ -4,6 +4,7 @@ using GA.Analytic;
 using GA.Modules.Prestige;
 using GA.Modules.Store;
 using Prirofen.Gamesparks.Modules.Inventory;
+using Prirofen.Social.Platform;
 
 namespace GA
 {
@@ -42,6 +43,7 @@ namespace GA
 			GameSparksListener.Get.handlerDelegates += StoreModule.DataUpdate;
 			GameSparksListener.Get.handlerDelegates += PrestigeWalletModule.DataUpdate;
 			GameSparksListener.Get.handlerDelegates += ConsumableModule.DataUpdate;
+			GameSparksListener.Get.handlerDelegates += SocialManager.DataUpdate;
 		}
 
 		protected override void OnDestroy()
@@ -50,6 +52,7 @@ namespace GA
 			GameSparksListener.Get.handlerDelegates -= StoreModule.DataUpdate;
 			GameSparksListener.Get.handlerDelegates -= PrestigeWalletModule.DataUpdate;
 			GameSparksListener.Get.handlerDelegates -= ConsumableModule.DataUpdate;
+			GameSparksListener.Get.handlerDelegates -= SocialManager.DataUpdate;
 		}
 
 		public ProductionInfo.DevMode GetDevMode()

@@ -5,7 +5,9 @@ using GameSparks.Api.Responses;
 using GameSparks.Core;
 using GA.Db;
 using GA.Modules.Prestige;
+using Prirofen.Gamesparks.Modules.Bulletin;
 using Prirofen.Gamesparks.Modules.Inventory;
+using Prirofen.Social.Platform;
 using UnityEngine;
 
 namespace GA
@@ -51,6 +53,8 @@ namespace GA
 			PrestigeWalletModule.ImportWallet(bundle.GetGSData("prestige_wallet"));
 			ConsumableModule.ImportInventory(bundle.GetGSData("battle_consumables"));
 			NewTagger.ImportTags(parts["new_tags"] as Dictionary<string, object>);
+			SocialManager.inviteDocument = JsonUtility.FromJson<SocialManager.InviteDocument>(bundle.GetGSData("invite").JSON);
+			BulletinModule.ImportPosts(bundle.GetGSDataList("bulletin_posts"));
 		}
 
 		public static string GetPlayerID()

@@ -128,6 +128,35 @@ namespace GameSparks.Api.Requests
         protected override void Answered() { GSServer.PushMessages(Get("eventKey")); }
     }
 
+    // The requests generated for the game's own events: the event key is set, and each attribute
+    // has its setter.
+    public class LogEventRequest_social_appinvite : LogEventRequest<LogEventRequest_social_appinvite>
+    {
+        public LogEventRequest_social_appinvite() { SetEventKey("social_appinvite"); }
+
+        public LogEventRequest_social_appinvite Set_invite_list(GSData inviteList) { return Set("invite_list", inviteList); }
+
+        public LogEventRequest_social_appinvite Set_platform(string platform) { return Set("platform", platform); }
+    }
+
+    public class LogEventRequest_social_claimreward : LogEventRequest<LogEventRequest_social_claimreward>
+    {
+        public LogEventRequest_social_claimreward() { SetEventKey("social_claimreward"); }
+
+        public LogEventRequest_social_claimreward Set_reward_id(string rewardId) { return Set("reward_id", rewardId); }
+    }
+
+    public class LogEventRequest_bulletin_actionhandler : LogEventRequest<LogEventRequest_bulletin_actionhandler>
+    {
+        public LogEventRequest_bulletin_actionhandler() { SetEventKey("bulletin_actionhandler"); }
+
+        public LogEventRequest_bulletin_actionhandler Set_post_id(string postId) { return Set("post_id", postId); }
+
+        public LogEventRequest_bulletin_actionhandler Set_button_id(string buttonId) { return Set("button_id", buttonId); }
+
+        public LogEventRequest_bulletin_actionhandler Set_action(string action) { return Set("action", action); }
+    }
+
     public class AuthenticationRequest : GSTypedRequest<AuthenticationRequest, AuthenticationResponse>
     {
         public AuthenticationRequest SetUserName(string userName) { return Set("userName", userName); }

@@ -226,8 +226,6 @@ namespace GA.Social
                     onlineCount++;
                 }
 
-                ActiveFriendCountUpdate();
-
                 friendBox = friendBoxes[friendInfo.socialId];
             }
             else
@@ -239,6 +237,7 @@ namespace GA.Social
             }
 
             friendBox.SetOnline(friendInfo.online);
+            ActiveFriendCountUpdate();
             StatusIconUpdate();
         }
 
