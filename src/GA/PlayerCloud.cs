@@ -14,7 +14,8 @@ namespace GA
 {
 	/// <summary>
 	/// The player's data. ImportEntirePackage reads the player bundle that the server sends at
-	/// login and hands each part to what keeps it; before that the getters answer null.
+	/// login and hands each part to what keeps it; before that GetInfo and GetInfoDict answer
+	/// null.
 	/// </summary>
 	public class PlayerCloud
 	{
