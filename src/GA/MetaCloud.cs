@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GameSparks.Core;
 using UnityEngine;
 
@@ -84,12 +85,7 @@ namespace GA
 		/// </summary>
 		public static int GetMountTotalXPAtLevel(int level)
 		{
-			int total = 0;
-			for (int i = 0; i < level; i++)
-			{
-				total += MountCardsToLevelUp(i);
-			}
-			return total;
+			return gs_mdo.GetIntList("mount_cards_table").Take(level).Sum();
 		}
 
 		public static int GetMountGoldToLevelUp(int level)

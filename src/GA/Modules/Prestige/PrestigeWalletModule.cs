@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GameSparks.Core;
-using UnityEngine;
 
 namespace GA.Modules.Prestige
 {
@@ -22,7 +21,7 @@ namespace GA.Modules.Prestige
 			Dictionary<string, object> types = MiniJSON.Json.Deserialize(prestigeWallet.JSON) as Dictionary<string, object>;
 			foreach (string prestigeType in types.Keys)
 			{
-				wallet[prestigeType] = JsonUtility.FromJson<PrestigeItem>(prestigeWallet.GetGSData(prestigeType).JSON);
+				wallet[prestigeType] = CloudTools.GetObject<PrestigeItem>((Dictionary<string, object>)types[prestigeType]);
 			}
 		}
 
