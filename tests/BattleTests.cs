@@ -132,6 +132,23 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheTopDivisionShowsTheLastSliderBetweenTheLastTwoThresholds()
+    {
+        Boot.Start(doc => doc["events"]["retrieve_player_bundle"]["bundle"]["prestige_wallet"]["free_for_all"] =
+            JsonNode.Parse("{ \"prestige\": 1300, \"difference\": 30, \"highestValue\": 1300 }"));
+        Host.Run(10f);
+        var popup = RewardPopup();
+        BattleSceneManager.Instance.SetScene(new RewardScene());
+
+        Assert.Equal(new[] { false, false, true }, new[] { popup.firstSlider, popup.mainSlider, popup.lastSlider }.Select(slider => slider.gameObject.activeSelf));
+        Assert.Equal(new[] { "division_2", "division_3" }, new[] { popup.lastDivLogo, popup.nextDivLogo }.Select(image => image.sprite.name));
+        Assert.Equal(570f / 500, popup.lastSlider.value, 3);
+        Host.Run(4f);
+        Assert.Equal("1300", popup.fans.text);
+        Assert.Equal(600f / 500, popup.lastSlider.value, 3);
+    }
+
+    [Fact]
     public void TheTutorialAndTheMatchDataShowTheirValues()
     {
         Boot.Start();

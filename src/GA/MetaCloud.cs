@@ -51,9 +51,12 @@ namespace GA
 			return GetPrestigeLastAmount(division + 1);
 		}
 
+		/// <summary>
+		/// The zero-based index of the last division.
+		/// </summary>
 		public static int GetMaxDivision()
 		{
-			return gs_mdo.GetIntList("prestige_arena_table").Count;
+			return gs_mdo.GetIntList("prestige_arena_table").Count - 1;
 		}
 
 		/// <summary>
