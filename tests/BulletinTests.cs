@@ -13,10 +13,10 @@ using Xunit;
 
 public class BulletinTests
 {
-    // A post prefab, as the engine content holds it: a BulletinBox whose items are linked by uiId.
-    private static GameObject Prefab(string path)
+    // A BulletinBox whose items are linked by uiId, as a post prefab or a popup window holds it.
+    private static BulletinBox PostBox(string name)
     {
-        var box = new GameObject(path).AddComponent<BulletinBox>();
+        var box = new GameObject(name).AddComponent<BulletinBox>();
         var title = Scene.Add<BulletinText>(box, "title");
         var banner = Scene.Add<BulletinImage>(box, "banner");
         banner.resourceLocation = "UI/Collections";
@@ -30,8 +30,12 @@ public class BulletinTests
             links.Add(link);
         }
         typeof(BulletinBox).GetField("displayItemLinks", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(box, links);
-        Resources.Register("UI/Bulletin/" + path, box.gameObject);
-        return box.gameObject;
+        return box;
+    }
+
+    private static void Prefab(string path)
+    {
+        Resources.Register("UI/Bulletin/" + path, PostBox(path).gameObject);
     }
 
     private static BulletinPanel Board()
@@ -107,35 +111,32 @@ public class BulletinTests
     }
 
     [Fact]
-    public void PopupPostsOpenAfterTheDelayWhenNoWindowIsOpen()
+    public void PopupPostsOpenAfterTheDelayShowTheirPostAndActOnIt()
     {
         Board();
+        var box = PostBox("PopupOffer");
+        box.gameObject.AddComponent<UIElement>().elementName = "PopupOffer";
+        box.popup = box.gameObject.AddComponent<PopupObserver>();
+        var shop = new GameObject("PopupShop").AddComponent<UIElement>();
+        shop.elementName = "PopupShop";
         var opened = new List<object>();
-        var windows = new List<UIElement>();
-        foreach (var name in new[] { "PopupOffer", "PopupShop" })
-        {
-            var window = new GameObject(name).AddComponent<UIElement>();
-            window.elementName = name;
-            window.gameObject.AddComponent<PopupObserver>().onOpenEvent = opened.Add;
-            windows.Add(window);
-        }
+        shop.gameObject.AddComponent<PopupObserver>().onOpenEvent = opened.Add;
         var handler = new GameObject("BulletinPopupHandler").AddComponent<BulletinPopupHandler>();
         handler.delay = 2f;
         Host.Run(1.5f);
-        Assert.Empty(opened);
+        Assert.False(box.GetComponent<UIElement>().isVisible);
         Host.Run(1f);
-        var offer = (BulletinPost)opened.Single();
-        Assert.Equal("p2", offer.postId);
+        Assert.Equal("Double gold weekend", Linked<Text>(box, "title").text);
 
-        var box = Prefab("Offer").GetComponent<BulletinBox>();
-        box.Init(offer);
+        var offer = BulletinModule.Posts.Single(p => p.postId == "p2");
         box.ButtonClicked("shop");
-        Assert.Equal("gems", opened.Last());
+        Assert.Equal(new object[] { "gems" }, opened);
         box.ButtonClicked("claim");
         Assert.True(offer.hide);
-        windows.ForEach(window => window.Hide(true));
-        Host.Run(3f);
-        Assert.Equal(2, opened.Count);
+        Host.Step(Host.FrameTime);
         Assert.DoesNotContain(offer, BulletinModule.Posts);
+        new[] { box.GetComponent<UIElement>(), shop }.ToList().ForEach(window => window.Hide(true));
+        Host.Run(3f);
+        Assert.False(box.GetComponent<UIElement>().isVisible);
     }
 }

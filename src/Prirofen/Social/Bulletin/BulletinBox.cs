@@ -16,11 +16,16 @@ namespace Prirofen.Social.Bulletin
         [SerializeField]
         List<DisplayItemReference> displayItemLinks;
         BulletinPost myPost;
+        // Set on a popup window's box only; a board box is initialised by BulletinPanel.
+        public PopupObserver popup;
 
         // Use this for initialization
         void Start()
         {
-
+            if (popup != null)
+            {
+                popup.onOpenEvent = (post) => Init((BulletinPost)post);
+            }
         }
 
         public void Init(BulletinPost post)
