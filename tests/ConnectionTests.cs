@@ -36,6 +36,21 @@ public class ConnectionTests
     }
 
     [Fact]
+    public void ADurableLoginSentWhileTheServerDropsIsAnsweredWhenItIsBack()
+    {
+        var login = Boot.Start();
+        var output = Boot.Output();
+        for (int frame = 0; frame < 100 && !output.ToString().Contains("Logging in as Device"); frame++) Host.Step(Host.FrameTime);
+        GSServer.SetAvailable(false);
+        Host.Run(3f);
+        GSServer.SetAvailable(true);
+        Host.Run(10f);
+
+        Assert.True(login.done);
+        Assert.Single(output.ToString().Split('\n'), line => line.StartsWith("Logging in as Device"));
+    }
+
+    [Fact]
     public void ServerErrorsAndVersionsShowTheirPopups()
     {
         var login = Boot.Start();

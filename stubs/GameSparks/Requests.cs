@@ -66,12 +66,30 @@ namespace GameSparks.Api.Requests
 
         public TRequest SetMaxResponseTimeInSeconds(int seconds) { return Set("maxResponseTimeInSeconds", seconds); }
 
+        // How long a request that is not durable waits for a server that is down when neither Send
+        // nor SetMaxResponseTimeInSeconds gives a time.
+        public const int DEFAULT_RESPONSE_TIME_SECONDS = 15;
+
         public void Send(Action<TResponse> callback) { Send(callback, 0); }
 
         public void Send(Action<TResponse> callback, int timeoutSeconds)
         {
+            int seconds = timeoutSeconds > 0 ? timeoutSeconds : data.TryGetValue("maxResponseTimeInSeconds", out var max) ? (int)max : DEFAULT_RESPONSE_TIME_SECONDS;
+            Deliver(callback, UnityEngine.Time.unscaledTime + seconds);
+        }
+
+        // Answers on a later frame. While the server is down a durable request waits until it is
+        // back, and another one until its deadline, when it fails with a timeout.
+        private void Deliver(Action<TResponse> callback, float deadline)
+        {
             GSServer.Later(() =>
             {
+                bool durable = data.TryGetValue("durable", out var d) && (bool)d;
+                if (!GSServer.available && (durable || UnityEngine.Time.unscaledTime < deadline))
+                {
+                    Deliver(callback, deadline);
+                    return;
+                }
                 var response = new TResponse();
                 if (!GSServer.available) response.Errors = new GSData(GSServer.Errors("error", "timeout"));
                 else Answer(response);

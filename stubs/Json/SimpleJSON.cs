@@ -17,9 +17,10 @@ namespace SimpleJSON
 
         internal JSONNode(JsonElement element) { this.element = element; }
 
+        // A missing key answers an empty node: it counts 0 children and its value is empty.
         public JSONNode this[string key]
         {
-            get { return element.ValueKind == JsonValueKind.Object && element.TryGetProperty(key, out var v) ? new JSONNode(v) : null; }
+            get { return new JSONNode(element.ValueKind == JsonValueKind.Object && element.TryGetProperty(key, out var v) ? v : default(JsonElement)); }
         }
 
         public JSONNode this[int index]
@@ -36,9 +37,9 @@ namespace SimpleJSON
             }
         }
 
-        private string Value { get { return element.ValueKind == JsonValueKind.String ? element.GetString() : element.GetRawText(); } }
+        private string Value { get { return element.ValueKind == JsonValueKind.String ? element.GetString() : ToString(); } }
 
-        public override string ToString() { return element.GetRawText(); }
+        public override string ToString() { return element.ValueKind == JsonValueKind.Undefined ? "" : element.GetRawText(); }
 
         public static implicit operator string(JSONNode node) { return node == null ? null : node.Value; }
     }

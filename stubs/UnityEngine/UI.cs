@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text;
+        public string text = "";
     }
 
     public class Image : Graphic
