@@ -40,6 +40,7 @@ public class GSAccount : MonoBehaviour
 					if (callback != null) {
 						callback.Invoke (true);
 					}
+					PlayerPrefs.SetString ("gs_account_type", "gsaccount");
                 }
                 else
 				{
@@ -58,7 +59,7 @@ public class GSAccount : MonoBehaviour
 						UnityEngine.SceneManagement.SceneManager.LoadScene("SplashDev");
 					}
 
-					if (response.Errors.ContainsKey ("DETAILS") && response.Errors.GetString ("DETAILS").Equals ("UNRECOGNISED") && response.NewPlayer == false) {
+					if (response.Errors.ContainsKey ("DETAILS") && response.Errors.GetString ("DETAILS").Equals ("UNRECOGNISED") && response.NewPlayer == false && registerOnFail) {
 						RegisterAccount (name, password, callback);
 						return;
 					}
@@ -68,7 +69,6 @@ public class GSAccount : MonoBehaviour
 					if (callback != null) {
 						callback.Invoke (false);
 					}
-					PlayerPrefs.SetString ("gs_account_type", "gsaccount");
                 }
             }, LOGIN_ATTEMPT_DURATION);
 	}
@@ -332,7 +332,6 @@ public class GSAccount : MonoBehaviour
 		.SetDurable (true)
 		.Send((response) =>
 			{
-				callback(response);
 				if (!response.HasErrors) {
 
 				} else {

@@ -139,7 +139,7 @@ public class GameSparksMonitor : MonoSingleton<GameSparksMonitor>
 		LogEventResponse response = info.Count > 0 ? info.Get<LogEventResponse>(0): null;
 		System.Action tryAgainCbackVoid = info.Count > 1 ? info.Get<System.Action>(1) : null;
 
-		Debug.Log ("GSError: " + response.Errors.JSON);
+		Debug.Log ("GSError: " + (response != null ? response.Errors.JSON : string.Empty));
 
 		Debug.Log ("Showing from error");
 		UIManager.ShowNotification ("PopupDisconnectTryAgain", -1, false);
@@ -191,11 +191,11 @@ public class GameSparksMonitor : MonoSingleton<GameSparksMonitor>
 			comparison += (a [0] - b [0]) * 10000;
 		}
 
-		if (a.Length > 1 && b.Length > 1) {
+		if (comparison == 0 && a.Length > 1 && b.Length > 1) {
 			comparison += (a [1] - b [1]) * 1000;
 		}
 
-		if (a.Length > 2 && b.Length > 2) {
+		if (comparison == 0 && a.Length > 2 && b.Length > 2) {
 			comparison += (a [2] - b [2]) * 1;
 		}
 

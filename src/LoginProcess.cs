@@ -147,13 +147,14 @@ public class LoginProcess : MonoBase
 	}
 
 	/// <summary>
-	/// This is registered as the try-again callback by LoginResult. It restarts only the login
-	/// coroutine, not DataRetrievalProcess.
+	/// This is registered as the try-again callback by LoginResult. It restarts the login
+	/// coroutine and DataRetrievalProcess, which reports the result again.
 	/// </summary>
 	public void TryAgain()
 	{
 		Trace.Instance.Log(traceType.kInformation, "login_process", "TryAgain()");
 		StartCoroutine(StartLogin());
+		StartCoroutine(DataRetrievalProcess());
 	}
 
 	/// <summary>
@@ -278,6 +279,7 @@ public class LoginProcess : MonoBase
 	void LoginViaDevice()
 	{
 		GA.Trace.Instance.Log(traceType.kInformation, "login_process", "Logging in as Device");
+		authenticatingAs = ACCOUNT_TYPE_DEVICE;
 		var deviceName = GSAccount.GetDisplayName();
 	
 		Debug.Log("Logging in as Device ");

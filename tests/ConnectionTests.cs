@@ -72,8 +72,9 @@ public class ConnectionTests
     {
         Assert.Equal(0, GameSparksMonitor.CompareVersionString("v1.2.3", "1.2.3"));
         Assert.Equal(-7, GameSparksMonitor.CompareVersionString("1.2.3", "1.2.10"));
-        Assert.Equal(1000 - 9, GameSparksMonitor.CompareVersionString("1.3.1", "1.2.1_0"));
+        Assert.Equal(1000, GameSparksMonitor.CompareVersionString("1.3.1", "1.2.1_0"));
         Assert.Equal(-10000, GameSparksMonitor.CompareVersionString("1.9", "2.9.4"));
+        Assert.Equal(10000, GameSparksMonitor.CompareVersionString("2.4.0", "1.15.0"));
     }
 
     [Fact]
@@ -129,7 +130,15 @@ public class ConnectionTests
         GSGANet.ResponseVersionHandler(Answer("refused"), () => calls.Add("success"), () => calls.Add("fail"));
         GSGANet.ResponseVersionHandler(Answer("unknown_event"), () => calls.Add("success"), () => calls.Add("fail"));
 
-        Assert.Equal(new[] { "success", "fail" }, calls);
+        Assert.Equal(new[] { "success", "fail", "fail" }, calls);
         Assert.Equal(new[] { "GAMESPARKS_VERSION_META", "GAMESPARKS_VERSION_CLIENT", "GAMESPARKS_VERSION_META", "GAMESPARKS_VERSION_CLIENT" }, versions);
+
+        var answers = new List<bool>();
+        GSAccount.RetrieveMetaDataBundle(response => answers.Add(response.HasErrors));
+        Host.Step(Host.FrameTime);
+        GSServer.Load("{ \"available\": true, \"events\": { } }");
+        GSAccount.RetrieveMetaDataBundle(response => answers.Add(response.HasErrors));
+        Host.Step(Host.FrameTime);
+        Assert.Equal(new[] { false }, answers);
     }
 }

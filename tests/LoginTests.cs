@@ -117,6 +117,7 @@ public class LoginTests
         Host.Run(1f);
         Assert.Equal(new[] { true, true, false }, results);
         Assert.True(manager == null);
+        Assert.Equal(LoginProcess.ACCOUNT_TYPE_GS, PlayerPrefs.GetString("gs_account_type"));
 
         GSAccount.SetDisplayName("Knight");
         Host.Run(1f);

@@ -82,6 +82,8 @@ namespace GA {
 
 			if (response.HasErrors) {
 				UnityEngine.Debug.LogErrorFormat ("GameSparks Response Error: {0}", response.Errors.JSON);
+				if (failCallback != null)
+					failCallback ();
 				return;
 			}
 			//update server versioning

@@ -43,9 +43,11 @@ public class GameSparksListener : MonoSingleton <GameSparksListener>
 
 
         string eventData = "{ notfound:0 }";
+        GSData data = null;
         try
         {
-            eventData = notification.GetGSData("data").JSON;
+            data = notification.GetGSData("data");
+            eventData = data.JSON;
         }
         catch (Exception)
         {
@@ -55,9 +57,9 @@ public class GameSparksListener : MonoSingleton <GameSparksListener>
         Notification.Post(eventId, eventData);
 
         //our extension broadcaster
-        if (handlerDelegates != null)
+        if (handlerDelegates != null && data != null)
         {
-            handlerDelegates(eventId, notification.GetGSData("data"));
+            handlerDelegates(eventId, data);
         }
     }
 
