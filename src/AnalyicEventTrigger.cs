@@ -204,7 +204,7 @@ public class AnalyicEventTrigger : MonoBase
         evt.gem_balance = PlayerCloud.GetCurrency(CurrencyType.Gems);
         evt.gold_balance = PlayerCloud.GetCurrency(CurrencyType.Gold);
 
-        gEvent.quantity_gems = 0;
+        gEvent.quantity_gems = evt.cost_gems;
         gEvent.quantity_gold = 0;
         gEvent.source = "Chest speed up";
         gEvent.flow = "used";
@@ -212,9 +212,9 @@ public class AnalyicEventTrigger : MonoBase
         gEvent.current_gems = evt.gem_balance;
         gEvent.current_gold = evt.gold_balance;
 
-        // A positive gem cost is reported as chest_open. Otherwise it is reported as chest_speed,
-        // together with a "used" currency flow whose quantities are zero.
-        if (evt.cost_gems > 0)
+        // A free open is reported as chest_open. A positive gem cost is reported as chest_speed,
+        // together with a "used" currency flow of those gems.
+        if (evt.cost_gems <= 0)
         {
             MonoSingleton<GameManager>.Get.analyticManager.SendAnalyticMessage(EVENT_CHEST_OPEN, evt);
         }
@@ -565,8 +565,7 @@ public class AnalyicEventTrigger : MonoBase
         evt.max_prestige = PrestigeWalletModule.GetPrestigeItem("free_for_all").highestValue;
         evt.prestige = PrestigeWalletModule.GetPrestigeItem("free_for_all").prestige;
 
-        // The session_start record is sent under the screen_first event name.
-        MonoSingleton<GameManager>.Get.analyticManager.SendAnalyticMessage(EVENT_SCREEN_FIRST, evt);
+        MonoSingleton<GameManager>.Get.analyticManager.SendAnalyticMessage(EVENT_SESSION_START, evt);
     }
 
 }

@@ -38,7 +38,7 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     private int[] itemUsage;
     private int[] mountDeaths;
     /// <summary>
-    /// Indexed by position in mount_instance_use, not by mount id.
+    /// Indexed by the order in which each mount is first used, not by mount id.
     /// </summary>
     private int[] mountSeq;
     /// <summary>
@@ -175,9 +175,9 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
                 mountItemPair.Add(mObj.mount_index_id, mObj.equipped_potion);
 
                 SendForMatchEnd2(mObj.mount_index_id, mObj.equipped_potion);
-                // Keyed by instance position i. Instances of mounts 2, 2, 5 leave {2, 0, 5, 0,
+                // Keyed by the order of first use. Instances of mounts 2, 2, 5 leave {2, 5, 0, 0,
                 // ...}.
-                mountSeq[i] = mObj.mount_index_id;
+                mountSeq[numOfMounts] = mObj.mount_index_id;
                 numOfMounts++;
 
                 if (killsList > killStreak[mObj.mount_index_id - 1]) //for ua end 1  mount streak

@@ -68,6 +68,7 @@ public class AnalyticsTests
         Assert.Equal("PopupShop", Last<AnalyticObjects.screen_change>(recorder).screen_id);
         Notification.Post("CHEST_EARNED", "wood", "battle");
         Notification.Post("CHEST_OPEN", "wood", "battle", 12, 3600L);
+        Assert.Contains("quantity_gold: 0, quantity_gems: 12, source: Chest speed up, flow: used", Printed(output, "currency_flow"));
         Notification.Post("CHEST_CLAIM", "wood", new ChestRewardItem[0], "battle");
         Notification.Post("CHEST_CANCEL", "wood", "battle", 100L);
         Assert.Equal(100L, Last<AnalyticObjects.chest_cancel>(recorder).time_left);
@@ -87,8 +88,8 @@ public class AnalyticsTests
         var profile = Last<AnalyticObjects.profile>(recorder);
         Assert.Equal(new object[] { 0, "Rider", "olive" }, new object[] { profile.player_gender, profile.player_name, profile.player_skincolor });
 
-        Assert.Equal(new[] { "screen_first", "install", "store_purchase_cash", "store_purchase_game", "upgrade", "tutorial", "screen_change",
-            "chest_capture", "chest_open", "chest_claim", "chest_cancel", "match_search_canceled", "video_watched", "match_begin", "profile" }, recorder.events);
+        Assert.Equal(new[] { "session_start", "install", "store_purchase_cash", "store_purchase_game", "upgrade", "tutorial", "screen_change",
+            "chest_capture", "chest_speed", "chest_claim", "chest_cancel", "match_search_canceled", "video_watched", "match_begin", "profile" }, recorder.events);
         Assert.All(recorder.records.OfType<AnalyticObjects.chest_captured>(), chest => Assert.Equal(530, chest.prestige));
     }
 
@@ -118,7 +119,7 @@ public class AnalyticsTests
         ScreenTracker.currentScreen = "ScreenBattle";
         Notification.Post("CHEST_OPEN", "wood");
         var open = Last<AnalyticObjects.reward_chest_open_speed>(recorder);
-        Assert.Equal("chest_speed", recorder.events.Last());
+        Assert.Equal("chest_open", recorder.events.Last());
         Assert.Equal(new object[] { "ScreenBattle", 0, 0L }, new object[] { open.source, open.cost_gems, open.time_left });
 
         Notification.Post("CHEST_CLAIM", "wood", new ChestRewardItem[0]);
@@ -162,5 +163,12 @@ public class AnalyticsTests
         Assert.Contains("mount_level_1: 3, mount_level_2: 1, mount_level_3: 0, mount_level_4: 0, mount_level_5: 0, mount_level_6: 0, mount_level_7: 2, mount_level_8: 0, mount_level_9: 0, match_id: m-42", Printed(output, "match_end4"));
         Assert.Contains("item_use_mount2: 4, item_use_mount3: 0, item_use_mount4: 0, item_use_mount5: 0, item_use_mount6: 0, item_use_mount7: 2", Printed(output, "match_end5"));
         Assert.Contains("mount1_used: 2, mount2_used: 7, mount3_used: 0", Printed(output, "match_end6"));
+
+        // A tenth stretch of the match brings a mount not used before.
+        LoggedIn();
+        var stretches = Enumerable.Range(0, 10).Select(i => "{ \"mount_index_id\": " + (i < 9 ? 1 : 3) + ", \"end_time\": 1, \"kill_list\": [] }");
+        Notification.Post("MATCH_END", "{ \"match_id\": \"m-43\", \"mount_level\": \"1\", \"player_stats\": { }, \"mount_stats\": [ ], \"total_kill_list\": [ ], "
+            + "\"mount_instance_use\": [ " + string.Join(", ", stretches) + " ] }");
+        Assert.Contains("mount1_used: 1, mount2_used: 3, mount3_used: 0", Printed(output, "match_end6"));
     }
 }
