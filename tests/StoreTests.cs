@@ -74,6 +74,11 @@ public class StoreTests
 
         menu.SetPositionToCategory("gems");
         Assert.Equal(0.25f, menu.scroll.verticalNormalizedPosition);
+
+        Push(0, "again");
+        var shelves = Scene.Private<List<Transform>>(menu.shelfContainer, "children");
+        Assert.Equal(4, shelves.Count);
+        Assert.All(shelves, shelf => Assert.True(shelf.gameObject.activeSelf));
     }
 
     [Fact]

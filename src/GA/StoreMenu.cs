@@ -64,6 +64,7 @@ namespace GA
         public int itemsPerShelf = 3;
         public int shelfHeightForCalcTotal = 540;
         public int spacerHeightForCalcTotal = 140;
+        List<RectTransform> spawnedShelves = new List<RectTransform>();
 
         // Use this for initialization
         protected override void Start()
@@ -163,6 +164,12 @@ namespace GA
 		public void PopulateStores(StoreGroupModel store)
 		{
             int height = 0;
+            // The shelves and spacers of an earlier listing are removed first.
+            foreach (RectTransform spawned in spawnedShelves)
+            {
+                Destroy(spawned.gameObject);
+            }
+            spawnedShelves.Clear();
             // Distribute the store item data among the store items set in the inspector
             for (int h = 0; h < stores.Length; h++)
             {
@@ -210,6 +217,9 @@ namespace GA
         {
             RectTransform spacer = Instantiate(shelfSpacerPrefab);
             spacer.SetParent(shelfContainer);
+            spawnedShelves.Add(spacer);
+            // The prefabs are hidden once a listing is shown, so each copy is shown here.
+            spacer.gameObject.SetActive(true);
             spacer.localScale = Vector3.one;
         }
 
@@ -217,6 +227,8 @@ namespace GA
         {
             RectTransform shelf = Instantiate(shelfPrefab);
             shelf.SetParent(shelfContainer);
+            spawnedShelves.Add(shelf);
+            shelf.gameObject.SetActive(true);
             shelf.localScale = Vector3.one;
         }
 	}
