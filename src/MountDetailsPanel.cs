@@ -496,7 +496,7 @@ public class MountDetailsPanel : MonoBehaviour
         //call the ui updates after gamesparks calls
         Notification.Post("SLOT_UNEQUIP", new object[] { equipPotion.IndexId });
         Notification.Post("EQUIP_TEXT", new object[] { potionIndex, 0 });
-        Notification.Post("CHANGE_MOUNTSLOT_EQUIP", new object[] { mountNameString, 0 });
+        Notification.Post("CHANGE_MOUNTSLOT_EQUIP", new object[] { mountNameString, potionIndex });
     }
    
     public void onClickUpgradeMount() {

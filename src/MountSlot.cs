@@ -377,7 +377,7 @@ public class MountSlot : MonoBase
 			if(SceneManager.GetActiveScene ().name != "Tutorial") {
 				// The new tag is only consumed outside the tutorial, so tutorial clicks do not
 				// clear it.
-				NewTagger.ConsumeTag ("tags_mounts", mount.type);
+				NewTagger.ConsumeTag ("tags_mounts", mountType);
 			}
 		}
 		Debug.Log("the mount type was "  + mountType);

@@ -25,6 +25,7 @@ public class CollectionTests
         Boot.Start(doc =>
         {
             doc["events"]["retrieve_player_bundle"]["bundle"]["mounts"]["Bear"]["xp"] = 6;
+            doc["events"]["retrieve_player_bundle"]["bundle"]["new_tags"]["tags_mounts"].AsArray().Add("Horse");
             doc["events"]["mountLevelUp_test"] = JsonNode.Parse(LevelUp);
             doc["events"]["battle_consumable_equip"] = JsonNode.Parse("{ \"status\": \"SUCCESS\", \"meta_version\": \"3.2.0\", \"client_version\": \"1.0.0\" }");
         });
@@ -69,9 +70,10 @@ public class CollectionTests
     {
         var icons = LoggedIn();
         var manager = new GameObject("MountSlotManager").AddComponent<MountSlotManager>();
-        manager.MountSlotTemplatePrefab = Slot<MountSlot>(icons).gameObject;
+        var template = Slot<MountSlot>(icons);
+        manager.MountSlotTemplatePrefab = template.gameObject;
         manager.iconRes = icons;
-        manager.mountDetails = Details(icons);
+        manager.mountDetails = template.detailsPanel = Details(icons);
         Scene.Fill(manager);
         Host.Step(Host.FrameTime);
 
@@ -104,6 +106,11 @@ public class CollectionTests
         Assert.False(slots[1].newObj.activeSelf);
         Assert.False(NewTagger.HasTag("tags_mounts", "Bear"));
         Assert.Equal("BEAR", manager.mountDetails.mountName.text);
+
+        Assert.True(slots[2].newObj.activeSelf);
+        slots[2].OnClick();
+        Assert.False(NewTagger.HasTag("tags_mounts", "Horse"));
+        Assert.Equal("HORSE", manager.mountDetails.mountName.text);
     }
 
     [Fact]
@@ -167,7 +174,7 @@ public class CollectionTests
         Assert.True(details.equipConsumable(2));
         Assert.False(details.equipConsumable(2));
         details.clickUnownedConsumable(1);
-        Assert.Equal(new[] { "SLOT_UNEQUIP 1", "EQUIP_TEXT 2,1", "CHANGE_MOUNTSLOT_EQUIP Wolf,2", "SLOT_UNEQUIP 2", "EQUIP_TEXT 1,0", "CHANGE_MOUNTSLOT_EQUIP Wolf,0" }, posted);
+        Assert.Equal(new[] { "SLOT_UNEQUIP 1", "EQUIP_TEXT 2,1", "CHANGE_MOUNTSLOT_EQUIP Wolf,2", "SLOT_UNEQUIP 2", "EQUIP_TEXT 1,0", "CHANGE_MOUNTSLOT_EQUIP Wolf,1" }, posted);
         Assert.Equal(1, ConsumableModule.GetEquipedBattleConsumable(2).IndexId);
 
         var tooltip = new GameObject("PopupTooltip");
