@@ -349,7 +349,7 @@ public class CombinedRewardPopup : IBattleSceneUI
             // is against the duration alone, without the delay.
             if(animationTimer > this.sliderAnimationDelay && animationTimer < this.sliderAnimationDuration - MasterAudio.GetVariationLength("SFX_ProgressionBarTick", "SFX_ProgressionBarTick1"))
             {
-				MasterAudio.PlaySound("SFX_ProgressionBarTick");
+				StartCoroutine(_BarTickingSound());
             }
 
             // The flag keeps the effects to one start per popup; it is never reset in this class.

@@ -217,7 +217,9 @@ public class BattleTests
         Assert.NotEqual("MatchLoadingScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         PhotonMatchmaking.Instance.PrepareToPlay();
-        Assert.DoesNotContain("Popup/GameStarting", Boot.Open());
+        Assert.Contains("Popup/GameStarting", Boot.Open());
+        Host.Step(Host.FrameTime);
+        Assert.Equal("Game starts in 5", popup.bannerText.text);
     }
 
     [Fact]

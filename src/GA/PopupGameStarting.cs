@@ -127,22 +127,26 @@ namespace GA
         }
 
 		/// <summary>
-		/// This removes all four event handlers and stops the countdown. It runs from both OnClose
-		/// and OnDisable.
+		/// This stops the countdown. It runs from both OnClose and OnDisable; the four event
+		/// handlers stay until OnDestroy, so a later match opens the popup again.
 		/// </summary>
 		void Close()
 		{
             opended = false;
-            PhotonNetwork.Instance.OnJoin -= OnJoinedPlayer;
-            PhotonNetwork.Instance.OnLeave -= OnLeavedPlayer;
-			PhotonMatchmaking.Instance.OnPrepareToPlay -= OnPrepareToPlay;
-			PhotonMatchmaking.Instance.OnMatchCancelled -= OnMatchCancelled;
             StopCountDownCoroutine();
 		}
 
 		void OnDisable()
 		{
             Close();
+		}
+
+		void OnDestroy()
+		{
+            PhotonNetwork.Instance.OnJoin -= OnJoinedPlayer;
+            PhotonNetwork.Instance.OnLeave -= OnLeavedPlayer;
+			PhotonMatchmaking.Instance.OnPrepareToPlay -= OnPrepareToPlay;
+			PhotonMatchmaking.Instance.OnMatchCancelled -= OnMatchCancelled;
 		}
 
     }
