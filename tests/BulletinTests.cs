@@ -86,6 +86,13 @@ public class BulletinTests
         box = Box(board);
         Assert.Equal("Plain words", Linked<Text>(box, "title").text);
         Assert.Equal("mounts_level_gauge", Linked<Image>(box, "banner").sprite.name);
+
+        // An item set while its object is inactive, before Awake has run.
+        var hidden = new GameObject("hidden");
+        hidden.SetActive(false);
+        var image = hidden.AddComponent<BulletinImage>();
+        image.SetItem(new DisplayItem { content = "Wolf", enabled = false });
+        Assert.Equal("Wolf", image.GetComponent<Image>().sprite.name);
     }
 
     [Fact]

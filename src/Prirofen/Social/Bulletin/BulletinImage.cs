@@ -45,6 +45,11 @@ namespace Prirofen.Social.Bulletin
 		// First see if this image was assiciated with the Icon system
 		bool SetIconImage(DisplayItem item)
 		{
+			// Fetches the Image here in case Awake has not run yet.
+			if (myImage == null)
+			{
+				myImage = GetComponent<Image>();
+			}
 			IconResource.Item setItem = IconResourceContainer.Get.GetItem(item.content);
 			if (setItem != null)
 			{
@@ -77,7 +82,7 @@ namespace Prirofen.Social.Bulletin
 			{
 				myImage.sprite = newImage;
 			}
-			return true;
+			return newImage != null;
 		}
     }
 }

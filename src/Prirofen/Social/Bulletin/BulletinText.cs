@@ -33,8 +33,8 @@ namespace Prirofen.Social.Bulletin
             try
             {
                 // The content is wrapped as {"content": ...}. A JSON object such as
-                // {"en":"Hi","fr":"Salut"} becomes a language map. Plain text fails to parse and
-                // drops to the catch.
+                // {"en":"Hi","fr":"Salut"} becomes a language map. Plain text fails to parse, and
+                // it and an empty map drop to the fallback.
                 ContentModel content = JsonMapper.ToObject<ContentModel>(string.Format("{{ \"content\":{0} }}", item.content));
 
                 if (content.content != null && content.content.Count > 0)
@@ -45,13 +45,13 @@ namespace Prirofen.Social.Bulletin
             }
             catch
             {
-                // Fallback: the raw content is passed to the translator as a key or text.
-                if (myText == null)
-                {
-                    myText = GetComponent<Text>();
-                }
-                myText.text = LanguageTools.Translate(item.content, true);
             }
+            // Fallback: the raw content is passed to the translator as a key or text.
+            if (myText == null)
+            {
+                myText = GetComponent<Text>();
+            }
+            myText.text = LanguageTools.Translate(item.content, true);
         }
 
         void SetLanguageTranslate(ContentModel content)
