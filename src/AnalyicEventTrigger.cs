@@ -246,7 +246,7 @@ public class AnalyicEventTrigger : MonoBase
             switch (rewardItem.category)
             {
                 case "MountXP":
-                    bool isNew = PlayerCloud.GetMountItem(rewardItem.itemId) == null ? true : false;
+                    bool isNew = PlayerCloud.GetMountItem(rewardItem.itemId) == null;
                     
                     // bool.ToString gives "True" or "False", capitalised. A mount counts as new
                     // when the player does not own it yet.

@@ -92,7 +92,7 @@ public class GameSparksMonitor : MonoSingleton<GameSparksMonitor>
     {
         get
         {
-            return clientDifference >= 0 ? true : false;
+            return clientDifference >= 0;
         }
     }
 
@@ -100,7 +100,7 @@ public class GameSparksMonitor : MonoSingleton<GameSparksMonitor>
     {
         get
         {
-            return serverDifference >= 0 ? true : false;
+            return serverDifference >= 0;
         }
     }
 

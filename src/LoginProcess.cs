@@ -193,7 +193,7 @@ public class LoginProcess : MonoBase
 				{
 					// This stays true only if every retriever was already Complete when checked on
 					// this pass. One restarted on this pass keeps the loop running.
-					complete = (r.state == DataRetrieveState.Complete && complete)?true:false;
+					complete = r.state == DataRetrieveState.Complete && complete;
 					if(r.state == DataRetrieveState.Failed)
 					{
 						r.startMethod();

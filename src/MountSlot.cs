@@ -187,7 +187,7 @@ public class MountSlot : MonoBase
 		{
 			// A locked beast is only clickable once the player's free_for_all rank reaches the
 			// beast's division ID.
-			if (PlayerCloud.GetPrestigeCurrentRank("free_for_all") < (int)MetaCloud.GetDivisionID(mountType))
+			if (PlayerCloud.GetPrestigeCurrentRank("free_for_all") < MetaCloud.GetDivisionID(mountType))
 			{
 				StatsButton.interactable = false;
 			}
@@ -214,7 +214,7 @@ public class MountSlot : MonoBase
 
 		if (unowned)
 		{
-			if (PlayerCloud.GetPrestigeCurrentRank("free_for_all") < (int)MetaCloud.GetDivisionID(mountType))
+			if (PlayerCloud.GetPrestigeCurrentRank("free_for_all") < MetaCloud.GetDivisionID(mountType))
 			{
 				RarityFrame.GetComponent<Image>().enabled = false;
 				mountIconImage.GetComponent<Image>().enabled = false;
@@ -225,7 +225,7 @@ public class MountSlot : MonoBase
 					this.UnlockDivisionText.text = string.Format(ScriptLocalization.Get ("beasts/collection_unlock_div"), MetaCloud.GetDivisionID(mountType) + 1);
 				}
 				// Divisions above 10 show "coming soon" instead of a number.
-				if(UnlockDivisionText != null && (int)MetaCloud.GetDivisionID(mountType) + 1 > 10)
+				if(UnlockDivisionText != null && MetaCloud.GetDivisionID(mountType) + 1 > 10)
 				{
 					UnlockDivisionText.text = ScriptLocalization.Get ("beasts/collection_coming_soon");
 				}
@@ -289,7 +289,7 @@ public class MountSlot : MonoBase
 			mountLevelUpText.text = ("/" + MetaCloud.MountCardsToLevelUp(mount.level));
 			// Fraction of this level's requirement, for example 10/20 = 0.5; exactly 1 switches to
 			// the full gauge and level-up arrow.
-			LevelSlider.GetComponent<Slider>().value = (float)((double)(mount.xp - MetaCloud.GetMountTotalXPAtLevel(mount.level))/(double)MetaCloud.MountCardsToLevelUp(mount.level));
+			LevelSlider.GetComponent<Slider>().value = (float)((double)(mount.xp - MetaCloud.GetMountTotalXPAtLevel(mount.level))/MetaCloud.MountCardsToLevelUp(mount.level));
 			Debug.Log("EXP BAR FRACTION " + LevelSlider.GetComponent<Slider>().value);
 			if (LevelSlider.GetComponent<Slider>().value == 1)
 			{

@@ -50,10 +50,10 @@ public class MountSlotManager : MonoBehaviour
 	
 	void instantiateLastMountSlot(MountLevelData thisMount)
 	{
-		GameObject newMountSlot = (GameObject)GameObject.Instantiate(MountSlotTemplatePrefab);
+		GameObject newMountSlot = GameObject.Instantiate(MountSlotTemplatePrefab);
 		MountSlotList.Add(newMountSlot);
 		// Division ID is zero-based, so icons are named division_1 upward.
-		int div = (int)MetaCloud.GetDivisionID(thisMount.name);
+		int div = MetaCloud.GetDivisionID(thisMount.name);
 		Debug.Log ("div was " + div);
 		var id = iconRes.iconResourceList.FindIndex(x => x.name.Equals("division_" + (div+1).ToString()));
 		if (id != -1) {
@@ -74,7 +74,7 @@ public class MountSlotManager : MonoBehaviour
 		foreach (KeyValuePair<string, object> mount in mountList)
 		{
 			MountItem item = PlayerCloud.GetMountItem ((MountType)System.Enum.Parse (typeof(MountType), mount.Key));
-			GameObject newMountSlot = (GameObject)GameObject.Instantiate(MountSlotTemplatePrefab);
+			GameObject newMountSlot = GameObject.Instantiate(MountSlotTemplatePrefab);
 			MountSlotList.Add(newMountSlot);
 			MountSlot newMountSlotComponent = newMountSlot.GetComponent<MountSlot>();
 			// Locked slots are not given the details panel; only owned slots get it here.
@@ -93,7 +93,7 @@ public class MountSlotManager : MonoBehaviour
 		{
 			// Unowned beasts whose division the rank has reached come before the still-locked ones
 			// because slots are appended in pass order.
-			if (PlayerCloud.GetMountItem (mountLevelData.name) == null && PlayerCloud.GetPrestigeCurrentRank ("free_for_all") >= (int)MetaCloud.GetDivisionID (mountLevelData.name)) {
+			if (PlayerCloud.GetMountItem (mountLevelData.name) == null && PlayerCloud.GetPrestigeCurrentRank ("free_for_all") >= MetaCloud.GetDivisionID (mountLevelData.name)) {
 				instantiateLastMountSlot (mountLevelData);
 			}
 		}
@@ -103,7 +103,7 @@ public class MountSlotManager : MonoBehaviour
 	{
 		foreach (MountLevelData mountLevelData in PlayerCloud.mdo)
 		{
-			if(PlayerCloud.GetMountItem(mountLevelData.name) == null && PlayerCloud.GetPrestigeCurrentRank("free_for_all") < (int)MetaCloud.GetDivisionID(mountLevelData.name))
+			if(PlayerCloud.GetMountItem(mountLevelData.name) == null && PlayerCloud.GetPrestigeCurrentRank("free_for_all") < MetaCloud.GetDivisionID(mountLevelData.name))
 			{
 				instantiateLastMountSlot(mountLevelData);
 			}
