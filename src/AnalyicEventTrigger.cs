@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using GA;
 using GA.Modules.Prestige;
 using GA.Systems.Video;
@@ -534,11 +533,6 @@ public class AnalyicEventTrigger : MonoBase
     {
         Debug.Log("Install event analytic");
         AnalyticObjects.install evt = new AnalyticObjects.install();
-        string platform = SystemInfo.operatingSystem;
-        string version = SystemInfo.operatingSystem;
-
-        platform = "Android";
-        version = Regex.Replace(version, "[^0-9.]", string.Empty);
 
         MonoSingleton<GameManager>.Get.analyticManager.SendAnalyticMessage(EVENT_INSTALL, evt);
     }
@@ -550,7 +544,6 @@ public class AnalyicEventTrigger : MonoBase
         // them.
         MonoSingleton<GameManager>.Get.analyticManager.Init(playerid);
         AnalyticObjects.session_start evt = new AnalyticObjects.session_start();
-        PlayerInfoItem playerInfo = PlayerCloud.GetInfo();
         Dictionary<string, object> mountDict = PlayerCloud.GetMountsDictionary();
         string[] mountKeyArray = new string[mountDict.Count];
         mountDict.Keys.CopyTo(mountKeyArray, 0);

@@ -46,8 +46,6 @@ public class GSAccount : MonoBehaviour
 				{
 					Debug.Log ("Failure login with GS account");
 
-					var errorDetail = response.Errors.GetString ("DETAILS");
-
 				   if (response.Errors.ContainsKey ("DETAILS") && response.Errors.GetString ("DETAILS").Equals ("UNRECOGNISED")) {
 						UnityEngine.Object.Destroy(MonoSingleton<GameManager>.Get.gameObject);
 						UnityEngine.SceneManagement.SceneManager.LoadScene("SplashDev");

@@ -490,9 +490,6 @@ public class MountDetailsPanel : MonoBehaviour
         // Equipping is not blocked for unowned items; the UI is simply told the count is 0.
         ConsumableModule.EquipBattleConsumable(mountID, potionIndex);
 
-        //this updates GameSparks bidirection (only call on update)
-        InventoryItem newPotion = ConsumableModule.GetEquipedBattleConsumable(mountID);
-
         //call the ui updates after gamesparks calls
         Notification.Post("SLOT_UNEQUIP", new object[] { equipPotion.IndexId });
         Notification.Post("EQUIP_TEXT", new object[] { potionIndex, 0 });

@@ -23,10 +23,9 @@ public class SetPrestigeDev : MonoBehaviour
 	}
 
 	public void setPrestigeClick(){
-		string Prestige = setPrestige.text;
 		// Convert.ToInt32 throws on non-numeric or out-of-range text, so nothing is sent in that
 		// case.
-		int prestigeValue = System.Convert.ToInt32 (Prestige);
+		int prestigeValue = System.Convert.ToInt32 (setPrestige.text);
 		new GameSparks.Api.Requests.LogEventRequest()
 			.SetEventKey("setPrestige_dev")
 			.SetEventAttribute("prestige", prestigeValue)

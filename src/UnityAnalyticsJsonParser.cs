@@ -287,7 +287,6 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     private void calculateKills(int[] arr)
     {
         int least = -1;
-        int deathValue;
         int deathsMount = 0;
         string kill_item = string.Empty;
 
@@ -306,7 +305,6 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
             if (temp > least)
             {
                 least = temp;
-                deathValue = arr[i];
                 deathsMount = (i + 1);
 
                 kill_item = deathsMount.ToString() + ":" + item.ToString(); 
@@ -324,7 +322,6 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     private void calculateDeaths(int[] arr)
     {
         int most = -1;  //for UA_MATCH_END 1  ua event
-        int deathValue;
         int deathsMount = 0;
 
         string death_item = string.Empty;
@@ -345,7 +342,6 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
             if (temp > most)
             {
                 most = temp;
-                deathValue = arr[i];
                 deathsMount = (i + 1);
                 death_item = deathsMount.ToString() + ":" + item.ToString();
             }

@@ -98,7 +98,6 @@ namespace GA
         void OnJoinedPlayer(GAPlayer player)
         {
             int playerCount = PhotonNetwork.Instance.LocalRoom.PlayerCount;
-            int maxPlayerCount = PhotonNetwork.Instance.LocalRoom.MaxPlayers;
 
             if(playerCount >= 3)
             {
@@ -112,7 +111,6 @@ namespace GA
         void OnLeavedPlayer(GAPlayer player)
         {
             int playerCount = PhotonNetwork.Instance.LocalRoom.PlayerCount;
-            int maxPlayerCount = PhotonNetwork.Instance.LocalRoom.MaxPlayers;
 
             if(opended && playerCount < 3)
             {

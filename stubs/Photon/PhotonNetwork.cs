@@ -19,7 +19,6 @@ namespace GA.Network
     public class GARoom
     {
         public int PlayerCount;
-        public int MaxPlayers = 4;
     }
 
     public class PhotonNetwork

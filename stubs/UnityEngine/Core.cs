@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's core types: vectors, colour, maths, logging, PlayerPrefs,
-// Application, SystemInfo, Ping, the inspector attributes and Resources. Only what the game's
-// scripts call.
+// Application, Ping, the inspector attributes and Resources. Only what the game's scripts call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -115,11 +114,6 @@ namespace UnityEngine
         public static string bundleIdentifier = "com.example.game";
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
-    }
-
-    public static class SystemInfo
-    {
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
 
     // Never contacts the address the code names: it pings the address in the setting
