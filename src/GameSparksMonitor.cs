@@ -137,15 +137,15 @@ public class GameSparksMonitor : MonoSingleton<GameSparksMonitor>
 	void OnError(EventInfo info)
 	{
 		LogEventResponse response = info.Count > 0 ? info.Get<LogEventResponse>(0): null;
-		System.Action tryAgainCbackVoid = info.Count > 1 ? info.Get<System.Action>(1) : null;
+		System.Action tryAgainCallback = info.Count > 1 ? info.Get<System.Action>(1) : null;
 
 		Debug.Log ("GSError: " + (response != null ? response.Errors.JSON : string.Empty));
 
 		Debug.Log ("Showing from error");
 		UIManager.ShowNotification ("PopupDisconnectTryAgain", -1, false);
 
-		if (tryAgainCbackVoid != null) {
-			MonoSingleton<GameManager>.Get.tryAgainCallback = tryAgainCbackVoid;
+		if (tryAgainCallback != null) {
+			MonoSingleton<GameManager>.Get.tryAgainCallback = tryAgainCallback;
 		}
 
 	} 

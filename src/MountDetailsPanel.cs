@@ -538,14 +538,14 @@ public class MountDetailsPanel : MonoBehaviour
                         //Update values
                         updateCurrency(response, "gold");
 
-                        GSData m = response.ScriptData.GetGSData("mount_info");
-                        string s2 = response.ScriptData.GetGSData("mount_level_info").JSON;
-                        MountLevelData j = JsonUtility.FromJson<MountLevelData>(s2);
+                        GSData mountInfo = response.ScriptData.GetGSData("mount_info");
+                        string levelInfoJson = response.ScriptData.GetGSData("mount_level_info").JSON;
+                        MountLevelData levelInfo = JsonUtility.FromJson<MountLevelData>(levelInfoJson);
 
                         // The cloud copies are replaced before SetMount, because SetMount reads
                         // its stats and level back from PlayerCloud.
-                        PlayerCloud.SetMountItem(m);
-                        PlayerCloud.SetMountLevelItem(j);
+                        PlayerCloud.SetMountItem(mountInfo);
+                        PlayerCloud.SetMountLevelItem(levelInfo);
                         Notification.Post("UPDATE_ITEM", new object[] { mountItem });
 
                         MountLevelData mountLevelData = PlayerCloud.getMountLevelData(mountItem.type);
@@ -631,7 +631,7 @@ public class MountDetailsPanel : MonoBehaviour
         {
             Debug.Log("DOING stat: " + statInfo.name);
             string v = "n/a";
-            int varc = 0;
+            int roundedValue = 0;
             // There must be at least two skills, or the indexing below throws; index 0 is read as
             // the active skill and index 1 as the passive one.
             List<object> skillsList = mountDict["skills"] as List<object>;
@@ -701,8 +701,8 @@ public class MountDetailsPanel : MonoBehaviour
                 Debug.Log(md.name + " stat " + statInfo.name  + " is " + v.ToString());
                 // Values are rounded half to even, for example "12.6" becomes 13 and "12.5"
                 // becomes 12. Text that is not numeric throws here.
-                varc = (int)Math.Round(Convert.ToDecimal(v));
-                v = varc.ToString();
+                roundedValue = (int)Math.Round(Convert.ToDecimal(v));
+                v = roundedValue.ToString();
 
                 if (mountNameString.Equals("Dragon") && v.Equals("-1"))
                 {
@@ -719,7 +719,7 @@ public class MountDetailsPanel : MonoBehaviour
                         dragondamage = 175;
                     }
                     //set the damage here to cloud's value
-                    varc = (int)Math.Round(dragondamage);
+                    roundedValue = (int)Math.Round(dragondamage);
                     v = Math.Round(dragondamage).ToString();
                     v += " / s";
                 }
@@ -761,7 +761,7 @@ public class MountDetailsPanel : MonoBehaviour
                 if (statInfo.upgrades == true)
                 {
                     // Add throws if mountInfoList holds the same item twice.
-                    upgradeStats.Add(statInfo, varc);
+                    upgradeStats.Add(statInfo, roundedValue);
                     if (statInfo.name.Equals("damage") & statInfo.type.Equals("active") & activeSkill["damage_type"].Equals("percent"))
                     {
                         // Percent-based active damage is shown in the grid but kept out of the

@@ -76,7 +76,7 @@ public class MountSlot : MonoBase
 		InitializeEquip(unowned);
 
 		Init(mount, LevelSlider, LvlUpArrow, ExpBarFill);
-		AddListener("UPDATE_ITEM", NotificaitonUpdate);
+		AddListener("UPDATE_ITEM", NotificationUpdate);
 		AddListener("CHANGE_MOUNTSLOT_EQUIP", NotificationEquip);
 	}
 
@@ -134,7 +134,7 @@ public class MountSlot : MonoBase
 		return skill;
 	}
 
-	void NotificaitonUpdate(EventInfo info)
+	void NotificationUpdate(EventInfo info)
 	{
 		// Only the slot showing the same beast type refreshes on an item update.
 		MountItem mount_item = info.Count > 0 ? info.Get<MountItem>(0) : null;
@@ -256,21 +256,21 @@ public class MountSlot : MonoBase
 		if (mount.rarity == 1)
 		{
 			RarityFrame.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/Collections/RarityBorders/rarity_border_1_common");
-			var randFunc = IconResourceContainer.Get.GetItem("collections_rarity_common", null);
-			LevelBox.GetComponent<Image>().sprite = randFunc.buttonSprite;
+			var rarityIcon = IconResourceContainer.Get.GetItem("collections_rarity_common", null);
+			LevelBox.GetComponent<Image>().sprite = rarityIcon.buttonSprite;
 		}
 		else if (mount.rarity == 0.4) 
 		{
 			RarityFrame.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/Collections/RarityBorders/rarity_border_2_rare");
-			var randFunc = IconResourceContainer.Get.GetItem("collections_rarity_rare", null);
-			LevelBox.GetComponent<Image>().sprite = randFunc.buttonSprite;
+			var rarityIcon = IconResourceContainer.Get.GetItem("collections_rarity_rare", null);
+			LevelBox.GetComponent<Image>().sprite = rarityIcon.buttonSprite;
 
 		}
 		else if (mount.rarity == 0.2) 
 		{
 			RarityFrame.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/Collections/RarityBorders/rarity_border_3_mythic");
-			var randFunc = IconResourceContainer.Get.GetItem("collections_rarity_mythic", null);
-			LevelBox.GetComponent<Image>().sprite = randFunc.buttonSprite;
+			var rarityIcon = IconResourceContainer.Get.GetItem("collections_rarity_mythic", null);
+			LevelBox.GetComponent<Image>().sprite = rarityIcon.buttonSprite;
 		}
 
 		// Levels are zero-based internally; level 0 shows as 1.

@@ -33,7 +33,7 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     /// Running maximum for the mount_stats scan. It starts at -1 so that a mount with zero kills
     /// can still be picked.
     /// </summary>
-    private int MAXIMUN_KILLS = -1;
+    private int mostKills = -1;
     private int[] mountsUsage;
     private int[] itemUsage;
     private int[] mountDeaths;
@@ -49,7 +49,7 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     private int max_kills;
     private int max_kills_mount;
     private int potion;
-    private string mountitemPair;
+    private string maxKillsMountItem;
 
     //for matchEnd
     private AnalyticObjects.ua_match_end1 ua_obj1;
@@ -136,53 +136,53 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
         ua_obj5.match_id = matchEndPhoton.match_id;
         //ua end6 requirements
         ua_obj6.match_id = matchEndPhoton.match_id;
-        sendForMacthEnd4(matchEndPhoton.mount_level);
+        sendForMatchEnd4(matchEndPhoton.mount_level);
         Debug.Log("num of mounts: " + count);
 
 
         for (int  i = 0;  i < count;  i++)
         {
             // Each instance is one stretch of the match on one mount.
-            JSONNode end = matchEnd["mount_instance_use"][i];
+            JSONNode instance = matchEnd["mount_instance_use"][i];
 
             JSONNode deathTime = matchEnd["mount_instance_use"][i]["end_time"];
 
             // Kills made by this one instance. The largest value per mount becomes that mount's
             // entry in killStreak.
-            int killsList = matchEnd["mount_instance_use"][i]["kill_list"].Count;
+            int instanceKills = matchEnd["mount_instance_use"][i]["kill_list"].Count;
 
-            AnalyticObjects.MountInstanceUse mObj = JsonUtility.FromJson<AnalyticObjects.MountInstanceUse>(end.ToString());
+            AnalyticObjects.MountInstanceUse instanceUse = JsonUtility.FromJson<AnalyticObjects.MountInstanceUse>(instance.ToString());
 
             int item;
             // Repeat instance of a mount: the counts add up, and the potion recorded on its first
             // instance is kept.
-            if (mountItemPair.TryGetValue(mObj.mount_index_id, out item))
+            if (mountItemPair.TryGetValue(instanceUse.mount_index_id, out item))
             {
-                mountsUsage[mObj.mount_index_id - 1]++;   //for ua end 3 for mount usage
-                itemUsage[mObj.mount_index_id - 1] += mObj.equipped_potion_use_count; //for ua end 5 for potion use count
-                if (killsList > killStreak[mObj.mount_index_id - 1]) //for ua end 1 mount streak
+                mountsUsage[instanceUse.mount_index_id - 1]++;   //for ua end 3 for mount usage
+                itemUsage[instanceUse.mount_index_id - 1] += instanceUse.equipped_potion_use_count; //for ua end 5 for potion use count
+                if (instanceKills > killStreak[instanceUse.mount_index_id - 1]) //for ua end 1 mount streak
                 {
-                    killStreak[mObj.mount_index_id - 1] = killsList;
+                    killStreak[instanceUse.mount_index_id - 1] = instanceKills;
                 }
             }
             else
             {   //mounts usage
                 // First instance of this mount: the counts start here, its potion is recorded, and
                 // its event 2 slot is filled.
-                mountsUsage[mObj.mount_index_id - 1] = 1;       //for ua end 3 for mount usage
-                itemUsage[mObj.mount_index_id - 1] = mObj.equipped_potion_use_count; //for ua end 5  for potion use count
+                mountsUsage[instanceUse.mount_index_id - 1] = 1;       //for ua end 3 for mount usage
+                itemUsage[instanceUse.mount_index_id - 1] = instanceUse.equipped_potion_use_count; //for ua end 5  for potion use count
 
-                mountItemPair.Add(mObj.mount_index_id, mObj.equipped_potion);
+                mountItemPair.Add(instanceUse.mount_index_id, instanceUse.equipped_potion);
 
-                SendForMatchEnd2(mObj.mount_index_id, mObj.equipped_potion);
+                SendForMatchEnd2(instanceUse.mount_index_id, instanceUse.equipped_potion);
                 // Keyed by the order of first use. Instances of mounts 2, 2, 5 leave {2, 5, 0, 0,
                 // ...}.
-                mountSeq[numOfMounts] = mObj.mount_index_id;
+                mountSeq[numOfMounts] = instanceUse.mount_index_id;
                 numOfMounts++;
 
-                if (killsList > killStreak[mObj.mount_index_id - 1]) //for ua end 1  mount streak
+                if (instanceKills > killStreak[instanceUse.mount_index_id - 1]) //for ua end 1  mount streak
                 {
-                    killStreak[mObj.mount_index_id - 1] = killsList;
+                    killStreak[instanceUse.mount_index_id - 1] = instanceKills;
                 }
             }
 
@@ -190,7 +190,7 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
             // adds one death to that mount.
             if (string.Compare(deathTime, "0") == 0) //for ua end 1 so that  mount with max deaths be counted
             {
-                mountDeaths[mObj.mount_index_id - 1] += 1;
+                mountDeaths[instanceUse.mount_index_id - 1] += 1;
             }
         }
         // Every instance must be processed before these sends. calculateKills runs before
@@ -206,13 +206,13 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
         // entry on a tie.
         for (int  i = 0;  i < matchEnd["mount_stats"].Count;  i++)
         {
-            JSONNode end = matchEnd["mount_stats"][i];
+            JSONNode stats = matchEnd["mount_stats"][i];
 
-            AnalyticObjects.MatchEndMountResults mmObj = JsonUtility.FromJson<AnalyticObjects.MatchEndMountResults>(end.ToString());
+            AnalyticObjects.MatchEndMountResults mountResult = JsonUtility.FromJson<AnalyticObjects.MatchEndMountResults>(stats.ToString());
 
-            int kills = mmObj.kills;
+            int kills = mountResult.kills;
             int item;
-            if (mountItemPair.TryGetValue(mmObj.mount_id, out item))
+            if (mountItemPair.TryGetValue(mountResult.mount_id, out item))
             {
 
             }
@@ -222,19 +222,19 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
                 item = 0;
             }
 
-            if (kills > MAXIMUN_KILLS)
+            if (kills > mostKills)
             {
-                MAXIMUN_KILLS = kills;
+                mostKills = kills;
 
-                max_kills = mmObj.kills;
-                max_kills_mount = mmObj.mount_id;
+                max_kills = mountResult.kills;
+                max_kills_mount = mountResult.mount_id;
                 // Mount 3 with potion 7 gives "3:7".
-                mountitemPair = max_kills_mount.ToString() + ":" + item.ToString();
+                maxKillsMountItem = max_kills_mount.ToString() + ":" + item.ToString();
             }
 
         }
         ua_obj1.max_kills = max_kills;
-        ua_obj1.max_kills_mount = mountitemPair;
+        ua_obj1.max_kills_mount = maxKillsMountItem;
     }
 
     /// <summary>
@@ -286,14 +286,13 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     /// </summary>
     private void calculateKills(int[] arr)
     {
-        int least = -1;
-        int deathsMount = 0;
+        int most = -1;
+        int killsMount = 0;
         string kill_item = string.Empty;
 
         for (int i = 0; i < 9; i++)
         {
             int item;
-            int temp = arr[i];
             if (mountItemPair.TryGetValue((i + 1), out item))
             {
 
@@ -302,16 +301,16 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
             {
                 item = 0;
             }
-            if (temp > least)
+            if (arr[i] > most)
             {
-                least = temp;
-                deathsMount = (i + 1);
+                most = arr[i];
+                killsMount = (i + 1);
 
-                kill_item = deathsMount.ToString() + ":" + item.ToString(); 
+                kill_item = killsMount.ToString() + ":" + item.ToString(); 
             }
         }
-        Debug.Log(string.Format("max kills death {0} is {1}", deathsMount, least));
-        ua_obj1.max_kills = least;
+        Debug.Log(string.Format("max kills death {0} is {1}", killsMount, most));
+        ua_obj1.max_kills = most;
         ua_obj1.max_kills_mount = kill_item;
     }
 
@@ -330,7 +329,6 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
         for (int i = 0; i < 9; i++)
         {
             int item;
-            int temp = arr[i];
             if (mountItemPair.TryGetValue((i + 1), out item))
             {
 
@@ -339,9 +337,9 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
             {
                 item = 0;
             }
-            if (temp > most)
+            if (arr[i] > most)
             {
-                most = temp;
+                most = arr[i];
                 deathsMount = (i + 1);
                 death_item = deathsMount.ToString() + ":" + item.ToString();
             }
@@ -437,7 +435,7 @@ public class UnityAnalyticsJsonParser : MonoSingleton<UnityAnalyticsJsonParser>
     /// rest. Every present entry must parse as an int or int.Parse throws FormatException. Entries
     /// past the ninth are ignored.
     /// </summary>
-    private void sendForMacthEnd4(string level)
+    private void sendForMatchEnd4(string level)
     {
         string[] splitArray = level.Split(',');
 

@@ -11,7 +11,7 @@ namespace GA
         public Text bannerText;
 
         string strGameStart;
-        bool opended;
+        bool opened;
 
         int countTime = 5;
 
@@ -30,7 +30,7 @@ namespace GA
 
         public void OnOpen()
         {
-            opended = true;
+            opened = true;
             UIManager.SendGameEvent("screen_battle_show");
             StartCountDownCoroutine();
             Notification.Post("MATCH_SEARCH_FOUND");
@@ -84,7 +84,7 @@ namespace GA
 		void OnPrepareToPlay()
         {
             countTime = 5;
-            if (!opended)
+            if (!opened)
             {
                 UIManager.ShowUiElement("Popup/GameStarting");
             }
@@ -112,7 +112,7 @@ namespace GA
         {
             int playerCount = PhotonNetwork.Instance.LocalRoom.PlayerCount;
 
-            if(opended && playerCount < 3)
+            if(opened && playerCount < 3)
             {
                 StopCoroutine("Count");
                 UIManager.HideUiElement("Popup/GameStarting");
@@ -130,7 +130,7 @@ namespace GA
 		/// </summary>
 		void Close()
 		{
-            opended = false;
+            opened = false;
             StopCountDownCoroutine();
 		}
 
