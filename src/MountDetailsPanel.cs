@@ -509,12 +509,12 @@ public class MountDetailsPanel : MonoBehaviour
             .SetEventAttribute("mount", mountNameString)
             .Send((response) =>
             {
+                // The blocker is hidden as soon as any response arrives, so it never stays up
+                // on an error response.
                 MonoSingleton<UIDoozyBlockerController>.Get.PopupWaitShow(false);
                 if (!response.HasErrors)
                 {
                     Notification.Post("GAMESPARKS_VERSION_META", new object[] { response.ScriptData.GetString("meta_version") });
-                    // The blocker is hidden as soon as any response arrives, so it never stays up
-                    // on an error response.
                     Notification.Post("GAMESPARKS_VERSION_CLIENT", new object[] { response.ScriptData.GetString("client_version") });
 
                     string status = response.ScriptData.GetString("status");

@@ -6,9 +6,6 @@ namespace GA
     [Serializable]
     public class MailItem
     {
-        /// <summary>
-        /// Opening mail sets isOpened; its badge turns yellow instead of red.
-        /// </summary>
         public int id;
         /// <summary>
         /// creation date and time in milliseconds
