@@ -321,7 +321,7 @@ public class AnalyicEventTrigger : MonoBase
         AnalyticObjects.tutorial_complete evt = new AnalyticObjects.tutorial_complete();
         AnalyticObjects.ua_tutorial tEvent = new AnalyticObjects.ua_tutorial();
 
-        evt.step_id = info.Count > 0 ? info.Get(0).ToString() : string.Empty; ;
+        evt.step_id = info.Count > 0 ? info.Get(0).ToString() : string.Empty;
         // -1 marks an elapsed time that was not supplied.
         evt.time_elapsed = info.Count > 1 ? info.Get<float>(1) : -1;
 
