@@ -225,7 +225,7 @@ public class BattleTests
     [Fact]
     public void ACancelledMatchHidesThePopup()
     {
-        var popup = GameStarting();
+        GameStarting();
         PhotonMatchmaking.Instance.PrepareToPlay();
         Assert.Contains("Popup/GameStarting", Boot.Open());
         PhotonMatchmaking.Instance.CancelMatch();

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using Facebook.Unity;
@@ -42,7 +41,7 @@ public class LoginTests
         Assert.False(login.done);
         Assert.Contains("PopupUpdateClient", Boot.Open());
         Assert.Contains("PopupDisconnectTryAgain", Boot.Open());
-        Assert.Equal((Action)login.TryAgain, GameManager.Get.tryAgainCallback);
+        Assert.Equal(login.TryAgain, GameManager.Get.tryAgainCallback);
     }
 
     [Fact]

@@ -19,9 +19,9 @@ namespace GameSparks.Core
 
         public string GetString(string key) { return data.TryGetValue(key, out var v) ? v as string : null; }
 
-        public int? GetInt(string key) { return data.TryGetValue(key, out var v) && v != null ? Convert.ToInt32(v) : (int?)null; }
+        public int? GetInt(string key) { return data.TryGetValue(key, out var v) && v != null ? Convert.ToInt32(v) : null; }
 
-        public float? GetFloat(string key) { return data.TryGetValue(key, out var v) && v != null ? Convert.ToSingle(v) : (float?)null; }
+        public float? GetFloat(string key) { return data.TryGetValue(key, out var v) && v != null ? Convert.ToSingle(v) : null; }
 
         public List<int> GetIntList(string key) { return data.TryGetValue(key, out var v) ? ((List<object>)v).Select(Convert.ToInt32).ToList() : null; }
 
